@@ -330,11 +330,10 @@ namespace WorkflowPreview
             string action = "";
             if (dataNode.wf_action.IndexOf('I') != -1) action += "Input, ";
             if (dataNode.wf_action.IndexOf('C') != -1) action += "Check, ";
-            // The leading space shows in the text whenever Approve follows another action.
-            if (dataNode.wf_action.IndexOf('A') != -1) action += " Approve, ";
+            if (dataNode.wf_action.IndexOf('A') != -1) action += "Approve, ";
             // This strips the trailing ", " from the last action. If wf_action holds none of I, C
-            // or A, action is empty and Remove(-2) throws ArgumentOutOfRangeException.
-            action = action.Remove(action.Length - 2);
+            // or A, action stays empty.
+            action = action.TrimEnd(',', ' ');
             node.WorkflowDetail.IsOpen = true;
             node.DetailCode.Content = dataNode.wf_id;
             node.DetailName.Content = dataNode.wf_name;
