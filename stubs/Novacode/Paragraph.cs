@@ -1,5 +1,4 @@
 // Stand-in for the DocX library (namespace Novacode), which the NuGet registry here does not serve.
-using System.Linq;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Novacode
@@ -48,7 +47,7 @@ namespace Novacode
         {
             W.Run run = new W.Run(picture.Drawing.CloneNode(true));
             int start = 0;
-            foreach (W.Run existing in element.Elements<W.Run>().ToList())
+            foreach (W.Run existing in element.Elements<W.Run>())
             {
                 if (start >= index)
                 {
