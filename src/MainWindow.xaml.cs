@@ -253,13 +253,13 @@ namespace WorkflowPreview
                     // step of a sequence lands at y = 0.
                     y_coordinate = (count_node_y) * y_coordinate_offset;
                     count_node_y++;
-                    // A stacked row closer than 130 to the middle row is pushed further down. With
-                    // a 768-high screen, y_offset is 256. Stacked steps then get 0, then 130
-                    // pushed to 3*130-55 = 335, then 260 pushed to 465, then 390, which is outside
-                    // the band and kept.
-                    if (y_coordinate > y_offset - y_coordinate_offset && y_coordinate < y_offset + y_coordinate_offset)
+                    // A stacked row that would come within 130 of the middle row, and every row below
+                    // it, is pushed two rows down, so all rows stay 130 apart and clear of the middle.
+                    // With a 768-high screen, y_offset is 256. Stacked steps then get 0, then 130
+                    // pushed to 390, then 260 pushed to 520, then 390 pushed to 650.
+                    if (y_coordinate > y_offset - y_coordinate_offset)
                     {
-                        y_coordinate = ((count_node_y + 1) * y_coordinate_offset) - 55;
+                        y_coordinate = (count_node_y + 1) * y_coordinate_offset;
                     }
                 }
 
