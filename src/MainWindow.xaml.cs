@@ -185,11 +185,9 @@ namespace WorkflowPreview
             for (int x = 0; x < data_count; x++)
             {
                 WorkflowNode node = new WorkflowNode();
-                WorkflowData arrayData = new WorkflowData();
-                arrayData = arrData[x];
                 node.Name = arrData[x].wf_id;
                 node.FlowLabel.Content = arrData[x].wf_name;
-                node.Tag = arrayData;
+                node.Tag = arrData[x];
 
                 string actionFlag = arrData[x].wf_action;
                 Uri bitmapPath = new Uri("pack://application:,,,/Resources/nano-black.png");
@@ -282,8 +280,7 @@ namespace WorkflowPreview
             {
                 foreach (WorkflowNode child2 in FindVisualChildren<WorkflowNode>(WorkflowCanvas))
                 {
-                    WorkflowData data1 = new WorkflowData();
-                    data1 = (WorkflowData)child1.Tag;
+                    WorkflowData data1 = (WorkflowData)child1.Tag;
                     string data1_prev = data1.wf_previous;
                     // previous may list several step ids separated by '|'. Each id that matches
                     // this child's Name gets its own line.
@@ -362,15 +359,14 @@ namespace WorkflowPreview
             // The path is relative to the current directory and built from the workflow title. A
             // title with characters invalid in file names makes DocX.Create fail.
             string documentDestination = @".\Docummentation-" + workflowTitle + ".docx";
-            DocX document = DocX.Create((string)documentDestination);
+            DocX document = DocX.Create(documentDestination);
 
 
             Novacode.Formatting titleFormatting = new Novacode.Formatting();
             titleFormatting.FontFamily = new System.Drawing.FontFamily("Calibri");
             titleFormatting.Size = 18D;
             titleFormatting.Position = 12;
-            string ucWorkflowTitle = workflowTitle.ToUpper();
-            Paragraph title = document.InsertParagraph(ucWorkflowTitle , false, titleFormatting);
+            Paragraph title = document.InsertParagraph(workflowTitle.ToUpper(), false, titleFormatting);
             title.Alignment = Alignment.center;
 
             int workflowNodeCount = arrData.Count();
@@ -387,7 +383,6 @@ namespace WorkflowPreview
 
             for (int x = 0; x < workflowNodeCount; x++)
             {
-                WorkflowNode node = new WorkflowNode();
                 // Each step begins a new section, so every step starts on its own page after the
                 // title page.
                 document.InsertSectionPageBreak();
