@@ -46,7 +46,7 @@ namespace WorkflowPreview
         int windowHeight;
         LoadingWindow loadingWindow = new LoadingWindow();
         DispatcherTimer winTimer = new DispatcherTimer();
-        Assembly getAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+        Assembly executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 
         public MainWindow()
         {
@@ -104,12 +104,12 @@ namespace WorkflowPreview
             loadingWindow.Close();
             WorkflowCanvas.Visibility = Visibility.Visible;
             // kode ini harus di aktifkan ketika di publish agar print pdf berwarna background putih.
-            BrushConverter g = new BrushConverter();
+            BrushConverter brushConverter = new BrushConverter();
             // The canvas is white only while the documentation is built, because ExportToPng
             // renders whatever background is current. The grey is restored afterwards.
-            WorkflowCanvas.Background = (System.Windows.Media.Brush)g.ConvertFrom("#FFFFFFFF");
-            functionCreateDocumentation();
-            WorkflowCanvas.Background = (System.Windows.Media.Brush)g.ConvertFrom("#FFCED4DD");
+            WorkflowCanvas.Background = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#FFFFFFFF");
+            CreateDocumentation();
+            WorkflowCanvas.Background = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#FFCED4DD");
             // Stopping here makes the timer fire once, so the document is generated a single time
             // per window.
             winTimer.Stop();
@@ -132,7 +132,7 @@ namespace WorkflowPreview
                         {
                             // AssemblyVersion "1.0.*" gives build and revision numbers assigned at
                             // build time, so the title changes from build to build.
-                            string verNumber = getAssembly.GetName().Version.ToString();
+                            string verNumber = executingAssembly.GetName().Version.ToString();
                             // Only the name attribute of a workflow element is read. If several
                             // such elements appear, the last one sets the title.
                             workflowTitle = xml.GetAttribute("name").ToString();
@@ -141,19 +141,19 @@ namespace WorkflowPreview
 
                         if (xml.Name == "flow")
                         {
-                            WorkflowData arrayData = new WorkflowData();
+                            WorkflowData flowData = new WorkflowData();
                             // GetAttribute returns null for a missing attribute, so ToString
                             // throws NullReferenceException. Every flow element must carry all
                             // eight attributes, with sequence and score in integer form.
-                            arrayData.wf_sequence = int.Parse(xml.GetAttribute("sequence").ToString());
-                            arrayData.wf_score = int.Parse(xml.GetAttribute("score").ToString());
-                            arrayData.wf_id = xml.GetAttribute("id").ToString();
-                            arrayData.wf_name = xml.GetAttribute("name").ToString();
-                            arrayData.wf_previous = xml.GetAttribute("previous").ToString();
-                            arrayData.wf_action = xml.GetAttribute("action").ToString();
-                            arrayData.wf_flag = xml.GetAttribute("flag").ToString();
-                            arrayData.wf_product = xml.GetAttribute("product").ToString();
-                            arrData.Add(arrayData);
+                            flowData.wf_sequence = int.Parse(xml.GetAttribute("sequence").ToString());
+                            flowData.wf_score = int.Parse(xml.GetAttribute("score").ToString());
+                            flowData.wf_id = xml.GetAttribute("id").ToString();
+                            flowData.wf_name = xml.GetAttribute("name").ToString();
+                            flowData.wf_previous = xml.GetAttribute("previous").ToString();
+                            flowData.wf_action = xml.GetAttribute("action").ToString();
+                            flowData.wf_flag = xml.GetAttribute("flag").ToString();
+                            flowData.wf_product = xml.GetAttribute("product").ToString();
+                            arrData.Add(flowData);
                         }
                     }
                 }
@@ -354,7 +354,7 @@ namespace WorkflowPreview
         /// <summary>
         /// Perform when Documentation Print Start
         /// </summary>
-        public void functionCreateDocumentation()
+        public void CreateDocumentation()
         {
             // The path is relative to the current directory and built from the workflow title. A
             // title with characters invalid in file names makes DocX.Create fail.
